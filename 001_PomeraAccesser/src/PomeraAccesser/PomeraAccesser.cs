@@ -12,7 +12,8 @@ namespace PomeraAccesser
             NotPomeraDrive,
             NotDriveFound,
             ExceptionOccured,
-            DriveNameFormatError
+            DriveNameFormatError,
+            NotRemovable
         }
 
         public static PomeraDriveStatus IsPomeraDrive(string drvName)
@@ -27,6 +28,10 @@ namespace PomeraAccesser
             else if (!Directory.Exists(drvName))
             {
                 return PomeraDriveStatus.NotDriveFound;
+            }
+            else if (new DriveInfo(drvName).DriveType != DriveType.Removable)
+            {
+                return PomeraDriveStatus.NotRemovable;
             }
 
             foreach (ManagementObject logical_disk_to_partition in logical_disk_to_partition_searcher.Get())

@@ -18,7 +18,7 @@ namespace PM_Files
 				Console.WriteLine("  drive　{0}",letter);
 				
 				var status = PomeraAccesser.PAccess.IsPomeraDrive(letter);
-				if(status==PomeraAccesser.PAccess.PomeraDriveStatus.Valid){
+				if(status==PomeraAccesser.PAccess.PomeraDriveStatus.PomeraDrive){
 					pomeradrives.Add(letter);
 				}
 			}
@@ -39,7 +39,7 @@ namespace PM_Files
 					if(System.IO.Directory.Exists(_dest)){
 						Console.ForegroundColor = ConsoleColor.Yellow;
 						Console.WriteLine("Warning:");
-						Console.WriteLine("    出力先ディレクトリが既に存在しています "+destdir);
+						Console.WriteLine("    出力先ディレクトリが既に存在しています "+_dest);
 						Console.WriteLine("    ディレクトリを削除してから再実行してください。");
 						Console.ForegroundColor = ConsoleColor.Gray;
 						goto FINISH;
@@ -66,7 +66,7 @@ namespace PM_Files
 			}
 			FINISH:
 			Console.ForegroundColor=ConsoleColor.Gray;
-			Console.WriteLine("--------------PomeraMirror-Text End. Press any key.");
+			Console.WriteLine("--------------PomeraMirror-Files End. Press any key.");
 			
 			var key = Console.ReadKey();
 		}

@@ -9,22 +9,22 @@ namespace PomeraAccesserTest
         {
             // Disk #1
             var ret = PAccess.IsPomeraDrive("A:\\");
-            if (ret == PAccess.PomeraDriveStatus.Unknown) { Console.WriteLine("1:OK"); } else { Console.WriteLine("1:NG"); }
+            if (ret == PAccess.PomeraDriveStatus.DriveNameFormatError) { Console.WriteLine("1:OK"); } else { Console.WriteLine("1:NG"); }
             // Disk #1-2
             ret = PAccess.IsPomeraDrive("A");
-            if (ret == PAccess.PomeraDriveStatus.Unknown) { Console.WriteLine("2:OK"); } else { Console.WriteLine("2:NG"); }
+            if (ret == PAccess.PomeraDriveStatus.DriveNameFormatError) { Console.WriteLine("2:OK"); } else { Console.WriteLine("2:NG"); }
             // Disk #1-3
             ret = PAccess.IsPomeraDrive("a:");
-            if (ret == PAccess.PomeraDriveStatus.Unknown) { Console.WriteLine("3:OK"); } else { Console.WriteLine("3:NG"); }
+            if (ret == PAccess.PomeraDriveStatus.DriveNameFormatError) { Console.WriteLine("3:OK"); } else { Console.WriteLine("3:NG"); }
             // Disk #2
             ret = PAccess.IsPomeraDrive("G:");
-            if (ret == PAccess.PomeraDriveStatus.NoDrive) { Console.WriteLine("4:OK"); } else { Console.WriteLine("4:NG"); }
+            if (ret == PAccess.PomeraDriveStatus.NotDriveFound) { Console.WriteLine("4:OK"); } else { Console.WriteLine("4:NG"); }
             // Disk #3
             ret = PAccess.IsPomeraDrive("K:");
-            if (ret == PAccess.PomeraDriveStatus.NoDrive) { Console.WriteLine("5:OK"); } else { Console.WriteLine("5:NG"); }
+            if (ret == PAccess.PomeraDriveStatus.NotDriveFound) { Console.WriteLine("5:OK"); } else { Console.WriteLine("5:NG"); }
             // Disk #4
             ret = PAccess.IsPomeraDrive("L:");
-            if (ret == PAccess.PomeraDriveStatus.NoDrive) { Console.WriteLine("6:OK"); } else { Console.WriteLine("6:NG"); }
+            if (ret == PAccess.PomeraDriveStatus.NotDriveFound) { Console.WriteLine("6:OK"); } else { Console.WriteLine("6:NG"); }
             // Disk #5
             ret = PAccess.IsPomeraDrive("C:");
             if (ret == PAccess.PomeraDriveStatus.NotRemovable) { Console.WriteLine("7:OK"); } else { Console.WriteLine("7:NG"); }
@@ -39,16 +39,16 @@ namespace PomeraAccesserTest
             if (ret == PAccess.PomeraDriveStatus.NotRemovable) { Console.WriteLine("10:OK"); } else { Console.WriteLine("10:NG"); }
             // Disk #9
             ret = PAccess.IsPomeraDrive("D:");
-            if (ret == PAccess.PomeraDriveStatus.NotPomera) { Console.WriteLine("11:OK"); } else { Console.WriteLine("11:NG"); }
+            if (ret == PAccess.PomeraDriveStatus.NotPomeraDrive) { Console.WriteLine("11:OK"); } else { Console.WriteLine("11:NG"); }
             // Disk #10
             ret = PAccess.IsPomeraDrive("H:");
-            if (ret == PAccess.PomeraDriveStatus.NotPomera) { Console.WriteLine("12:OK"); } else { Console.WriteLine("12:NG"); }
+            if (ret == PAccess.PomeraDriveStatus.NotPomeraDrive) { Console.WriteLine("12:OK"); } else { Console.WriteLine("12:NG"); }
             // Disk #11
             ret = PAccess.IsPomeraDrive("H:");
-            if (ret == PAccess.PomeraDriveStatus.Ok) { Console.WriteLine("13:OK"); } else { Console.WriteLine("13:NG"); }
+            if (ret == PAccess.PomeraDriveStatus.PomeraDrive) { Console.WriteLine("13:OK"); } else { Console.WriteLine("13:NG"); }
             // Disk #12
             ret = PAccess.IsPomeraDrive("K:");
-            if (ret == PAccess.PomeraDriveStatus.NotPomera) { Console.WriteLine("14:OK"); } else { Console.WriteLine("14:NG"); }
+            if (ret == PAccess.PomeraDriveStatus.NotPomeraDrive) { Console.WriteLine("14:OK"); } else { Console.WriteLine("14:NG"); }
             // exit
             Console.WriteLine("---------------------------PomeraAccesserTest End. Press any key.");
             var str = Console.ReadKey();   // await key

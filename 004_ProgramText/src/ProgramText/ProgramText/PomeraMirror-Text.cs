@@ -47,7 +47,7 @@ namespace PM_Text
                     DriveLetter = DriveLetter.Remove(2);
                     System.Console.WriteLine("  drive　{0}", DriveLetter);
                     PomeraAccesser.PAccess.PomeraDriveStatus pomDrvStatus = PomeraAccesser.PAccess.IsPomeraDrive(DriveLetter);
-                    if (pomDrvStatus == PomeraAccesser.PAccess.PomeraDriveStatus.IsPomera)
+                    if (pomDrvStatus == PomeraAccesser.PAccess.PomeraDriveStatus.PomeraDrive)
                     {
                         pommeraDrives.Add(DriveLetter);
                     }
