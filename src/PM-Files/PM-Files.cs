@@ -72,11 +72,11 @@ namespace PM_Files
 		}
 		
 		static void DirectoryCopy(string sourceDirName,string destDirName,bool copySubDirs){
-			DirectoryInfo hdir = new DirectoryInfo(sourceDirName);
-			System.IO.DirectoryInfo[] dirs = hdir.GetDirectories();
+			DirectoryInfo dir = new DirectoryInfo(sourceDirName);
+			System.IO.DirectoryInfo[] dirs = dir.GetDirectories();
 			System.IO.FileInfo[] files;
 
-			if (hdir.Exists == false)
+			if (dir.Exists == false)
 			{
 				throw new DirectoryNotFoundException("Source directory does not exist or could not be found: " + sourceDirName);
 			}
@@ -88,7 +88,7 @@ namespace PM_Files
 			}
 
 			// Get the file contents of the directory to copy.
-			files = hdir.GetFiles();
+			files = dir.GetFiles();
 
 			foreach (FileInfo file in files)
 			{

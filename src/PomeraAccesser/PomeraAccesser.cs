@@ -36,8 +36,8 @@ namespace PomeraAccesser
 
             foreach (ManagementObject logical_disk_to_partition in logical_disk_to_partition_searcher.Get())
             {
-                string disk_drive = logical_disk_to_partition["Dependent"].ToString();
-                ManagementObject logical_disk = new ManagementObject(disk_drive);
+                string logical_disk_path = logical_disk_to_partition["Dependent"].ToString();
+                ManagementObject logical_disk = new ManagementObject(logical_disk_path);
                 string logicalDiskDrvName = logical_disk["DeviceID"].ToString();
 
                 // ターゲットの論理ディスクだったら
@@ -50,9 +50,9 @@ namespace PomeraAccesser
                     {
                         diskId = disk_partition_mo["DiskIndex"].ToString();
 
-                        ManagementObjectSearcher disd_drive_searcher = new ManagementObjectSearcher("SELECT * FROM Win32_DiskDrive");
+                        ManagementObjectSearcher disk_drive_searcher = new ManagementObjectSearcher("SELECT * FROM Win32_DiskDrive");
 
-                        foreach (ManagementObject disk_drive_mo in disd_drive_searcher.Get())
+                        foreach (ManagementObject disk_drive_mo in disk_drive_searcher.Get())
                         {
                             string deviceName = disk_drive_mo["Name"].ToString();
                             string modelName = disk_drive_mo["Model"].ToString();

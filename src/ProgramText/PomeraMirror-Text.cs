@@ -38,7 +38,7 @@ namespace PM_Text
                 //-
 
                 System.Console.WriteLine("Serching Pomera Drives...");
-                ArrayList pommeraDrives = new ArrayList();
+                ArrayList pomeraDrives = new ArrayList();
                 //-
                 System.IO.DriveInfo[] drives = System.IO.DriveInfo.GetDrives();
                 foreach (System.IO.DriveInfo drv in drives)
@@ -49,10 +49,10 @@ namespace PM_Text
                     PomeraAccesser.PAccess.PomeraDriveStatus pomDrvStatus = PomeraAccesser.PAccess.IsPomeraDrive(DriveLetter);
                     if (pomDrvStatus == PomeraAccesser.PAccess.PomeraDriveStatus.PomeraDrive)
                     {
-                        pommeraDrives.Add(DriveLetter);
+                        pomeraDrives.Add(DriveLetter);
                     }
                 }
-                if (pommeraDrives.Count == 0)
+                if (pomeraDrives.Count == 0)
                 {
                     System.Console.ForegroundColor = ConsoleColor.Yellow;
                     System.Console.WriteLine("Warning: ポメラが接続されていません");
@@ -63,7 +63,7 @@ namespace PM_Text
                     try
                     {
                         System.Console.WriteLine("Mirroring Files...");
-                        foreach (string pomeraDrive in pommeraDrives)
+                        foreach (string pomeraDrive in pomeraDrives)
                         {
                             System.Console.WriteLine(" {0}", pomeraDrive);
                             MirrorTextFiles(pomeraDrive, dstDir);
