@@ -68,7 +68,7 @@ namespace PM_Files
 			Console.ForegroundColor=ConsoleColor.Gray;
 			Console.WriteLine("--------------PomeraMirror-Files End. Press any key.");
 			
-			var key = Console.ReadKey();
+			Console.ReadKey();
 		}
 		
 		static void DirectoryCopy(string sourceDirName,string destDirName,bool copySubDirs){

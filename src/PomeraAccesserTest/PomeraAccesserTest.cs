@@ -51,7 +51,7 @@ namespace PomeraAccesserTest
             if (ret == PAccess.PomeraDriveStatus.NotPomeraDrive) { Console.WriteLine("14:OK"); } else { Console.WriteLine("14:NG"); }
             // exit
             Console.WriteLine("---------------------------PomeraAccesserTest End. Press any key.");
-            var str = Console.ReadKey();   // await key
+            Console.ReadKey();   // await key
         }
     }
 }

@@ -80,7 +80,7 @@ namespace PM_Text
             }
             System.Console.ForegroundColor = ConsoleColor.Gray;
             System.Console.WriteLine("--------------PomeraMirror-Text End. Press any key.");
-            ConsoleKeyInfo ck = Console.ReadKey();
+            Console.ReadKey();
         }
 
         static void MirrorTextFiles(string pomeraDrive, string dstDir)
